@@ -1,0 +1,11 @@
+namespace DalsaLor
+{
+	/// <summary>
+	/// Kind of observed value.
+	/// </summary>
+	public enum observationType
+	{
+		stage = 0,
+		depth = 1
+	}
+}
