@@ -723,7 +723,7 @@ namespace DalsaLor
 			UIntPtr unitsLength;
 			if(nc_inq_attlen(ncid, timeVarp, "units", out unitsLength) == 0)
 			{
-				units = new StringBuilder(new string('\0', checked((int)unitsLength.ToUInt64() + 1)));
+				units = new StringBuilder(new string(' ', checked((int)unitsLength.ToUInt64() + 1)));
 				nc_get_att_text(ncid, timeVarp, "units", units);
 			}
 
