@@ -429,6 +429,7 @@ namespace DalsaLor
 			this.step2NextDate.Text = "step to next date with observations";
 			this.DateControl.Controls.Add(this.step2NextDate);
 			this.stepTextBox = new System.Windows.Forms.TextBox();
+			this.stepTextBox.TextChanged += new System.EventHandler(this.stepTextBox_TextChange);
 			this.stepTextLabel = new System.Windows.Forms.Label();
 			this.stepTextLabel.Font = Font_12_Labels;
 			this.stepTextLabel.Text = "day/s";
@@ -542,13 +543,14 @@ namespace DalsaLor
 			String ylabel = "(cm, NAVD88)";
 			Bitmap bmp = new Bitmap(1,1);
 			Graphics g1 = Graphics.FromImage(bmp);
-			StringFormat strformat = StringFormat.GenericTypographic;
+			StringFormat strformat = new StringFormat(StringFormat.GenericTypographic);
 			strformat.FormatFlags |= StringFormatFlags.DirectionVertical;
 			SizeF strsize = g1.MeasureString(ylabel, Dalsalor.DEFAULT_BOLD_FONT, new Point(0,0), strformat);
 			bmp = new Bitmap((int)strsize.Width, (int)strsize.Height);
 			g1 = Graphics.FromImage(bmp);
-			g1.RotateTransform(180f);
-			g1.DrawString(ylabel, Dalsalor.DEFAULT_BOLD_FONT, Brushes.Black, new PointF(-strsize.Width, -strsize.Height), strformat);
+			g1.TranslateTransform(0, strsize.Height);
+			g1.RotateTransform(-90f);
+			g1.DrawString(ylabel, Dalsalor.DEFAULT_BOLD_FONT, Brushes.Black, 0, 0);
 			this.YLabel = new PictureBox();
 			this.YLabel.Image = bmp;
 			this.YLabel.Width = (int)(strsize.Width + 1);
@@ -1209,7 +1211,6 @@ namespace DalsaLor
 					g.DrawLine(this.stationline, stationPoint.X, 0, stationPoint.X, this.graph.Height - 2);
 
 					//now figure out where to write the station name
-					StringFormat strformat=new StringFormat(StringFormatFlags.DirectionVertical);
 					float stringY = 0;
 					SizeF strSize = g.MeasureString(stationName, LABEL_FONT);					
 					for(int k = 0; k < taken.Count; ++k)
@@ -1221,7 +1222,11 @@ namespace DalsaLor
 								k = 0;
 							}
 					}
-					g.DrawString(stationName, LABEL_FONT, Brushes.Black, stationPoint.X , stringY, strformat);
+					GraphicsState state = g.Save();
+					g.TranslateTransform(stationPoint.X + strSize.Height, stringY);
+					g.RotateTransform(90f);
+					g.DrawString(stationName, LABEL_FONT, Brushes.Black, 0, 0);
+					g.Restore(state);
 					//add this to the list of rectangles we've taken up
 					taken.Add(new RectangleF(stationPoint.X, stringY, strSize.Height, strSize.Width));
 				}

@@ -43,7 +43,7 @@ namespace DalsaLor
         {
             message.Text = text;
             ClientSize = message.Size;
-            Refresh();
+            Application.DoEvents();
         }
 
         private void Progress_FormClosing(object sender, FormClosingEventArgs e)
