@@ -128,11 +128,6 @@ namespace DalsaLor
             }
         }
 
-        public override string ToString()
-        {
-            return ForDisplay;
-        }
-
         public static Date fromReadable(string text)
         {
             string[] parts = text.Split('/');

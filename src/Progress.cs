@@ -16,12 +16,10 @@ namespace DalsaLor
         {
             this.closable = closable;
             Text = "DalsaLor Plotter";
-            Icon = Properties.Resources.e_icon;
             FormBorderStyle = FormBorderStyle.FixedDialog;
             MaximizeBox = false;
             MinimizeBox = false;
             ControlBox = closable;
-            ShowInTaskbar = false;
 
             message = new Label();
             message.AutoSize = true;
