@@ -254,7 +254,7 @@ namespace DalsaLor
                 return;
             }
 
-            StreamReader sr1;
+            StreamReader sr1 = null;
 
             char[] separators = { '\t', ',' };
             try
@@ -286,6 +286,10 @@ namespace DalsaLor
             {
                 return;
             }
+            finally
+            {
+                if (sr1 != null) sr1.Close();
+            }
         }
 
         /// <summary>
@@ -309,7 +313,7 @@ namespace DalsaLor
                 return;
             }
 
-            StreamReader sr1;
+            StreamReader sr1 = null;
 
             char[] separators = { '\t', ',' };
             try
@@ -339,6 +343,10 @@ namespace DalsaLor
             {
                 return;
             }
+            finally
+            {
+                if (sr1 != null) sr1.Close();
+            }
         }
 
         /// <summary>
@@ -357,7 +365,7 @@ namespace DalsaLor
                 return;
             }
 
-            StreamReader sr1;
+            StreamReader sr1 = null;
 
             char[] separators = { '\t', ',' };
             try
@@ -386,6 +394,10 @@ namespace DalsaLor
             {
                 return;
             }
+            finally
+            {
+                if (sr1 != null) sr1.Close();
+            }
         }
 
         /// <summary>
@@ -409,6 +421,7 @@ namespace DalsaLor
                 NetCDF.nc_open(filenames[i++], NetCDF.cmode.NC_NOWRITE, out NCID);
                 if (NetCDF.CheckVariable(NCID, "stage"))
                     dates = NetCDF.getDates(NCID);
+                NetCDF.nc_close(NCID);
             }
             // No file had a stage variable, so both date lists stay empty.
             if (dates == null) return;
@@ -417,6 +430,7 @@ namespace DalsaLor
                 NetCDF.nc_open(filenames[i], NetCDF.cmode.NC_NOWRITE, out NCID);
                 if (NetCDF.CheckVariable(NCID, "stage"))
                     dates.AddRange(NetCDF.getDates(NCID));
+                NetCDF.nc_close(NCID);
             }
 
             // Sorted by Date's default ordering, so files may be read in any order.
@@ -748,6 +762,8 @@ namespace DalsaLor
             folderImage = new Bitmap((int)(BROWSE_BUTTON_SIDE * alpha), (int)(BROWSE_BUTTON_SIDE * alpha));
             Graphics tmp = Graphics.FromImage(folderImage);
             tmp.DrawImage(tmpimage, 0, 0, folderImage.Width, folderImage.Height);
+            tmp.Dispose();
+            tmpimage.Dispose();
 
             netCdfPathLabel = myLabel("DRASARIO grid folder:");
             leftControlPanel.Controls.Add(netCdfPathLabel);

@@ -42,11 +42,13 @@ namespace DalsaLor.Tests
         [Fact]
         public void GridFolderFillsDateRange()
         {
-            Box("netCdfPath").Text = Inputs.Grids("a_stage", "b_stage", "dem");
+            string folder = Inputs.Grids("a_stage", "b_stage", "dem");
+            Box("netCdfPath").Text = folder;
 
             Assert.Equal(new[] { "12/30/2007", "12/31/2007", "1/1/2008", "1/2/2008", "1/3/2008" }, Items(List("startDate")));
             Assert.Equal(0, List("startDate").SelectedIndex);
             Assert.Equal("1/3/2008", List("endDate").SelectedItem);
+            Assert.Equal(0, Inputs.OpenFiles(folder));
 
             Box("netCdfPath").Text = Inputs.Grids("dem");
             Assert.Empty(List("startDate").Items);

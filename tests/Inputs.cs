@@ -5,6 +5,8 @@ using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.InteropServices;
+using System.Text;
 using System.Threading;
 using System.Windows.Forms;
 using Xunit;
@@ -41,6 +43,22 @@ namespace DalsaLor.Tests
             string path = Path.Combine(Grids(), "input.txt");
             File.WriteAllText(path, text);
             return path;
+        }
+
+        [DllImport("libc")]
+        static extern IntPtr readlink(string path, byte[] buffer, IntPtr size);
+
+        /// <summary>
+        /// How many files below the folder this process holds open.
+        /// </summary>
+        public static int OpenFiles(string folder)
+        {
+            byte[] target = new byte[4096];
+            return Directory.GetFileSystemEntries("/proc/self/fd").Count(fd =>
+            {
+                int length = (int)readlink(fd, target, (IntPtr)target.Length);
+                return length > 0 && Encoding.UTF8.GetString(target, 0, length).StartsWith(folder + "/");
+            });
         }
 
         public static T Get<T>(object owner, string field)
