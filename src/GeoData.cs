@@ -56,6 +56,7 @@ namespace DalsaLor
                 {
                     tmpNcFiles.Add(ncFiles[i]);
                 }
+                NetCDF.nc_close(ncid);
             }
             ncFiles = tmpNcFiles.ToArray();
             Progress form = new Progress(false);
@@ -82,6 +83,7 @@ namespace DalsaLor
                         }
                     }
                 }
+                NetCDF.nc_close(ncid);
             }
             form.Update("Loading DEM");
             createDem();
@@ -96,9 +98,11 @@ namespace DalsaLor
                 NetCDF.nc_open(ncFiles[i], NetCDF.cmode.NC_NOWRITE, out ncid);
                 if (NetCDF.CheckVariable(ncid, "dem"))
                 {
+                    NetCDF.nc_close(ncid);
                     this.DEM_map = new GeoMap(ncFiles[i], "dem");
                     return;
                 }
+                NetCDF.nc_close(ncid);
             }
             throw new System.IO.FileNotFoundException();
         }
@@ -110,7 +114,7 @@ namespace DalsaLor
 
         public GeoMap GetStage(Date StageDate)
         {
-            if ((StageDate.isAfter(StartDate) && StageDate.isBefore(EndDate)) || this.StartDate.Equals(StageDate) || this.EndDate.Equals(StageDate))
+            if (timeseries != null && ((StageDate.isAfter(StartDate) && StageDate.isBefore(EndDate)) || this.StartDate.Equals(StageDate) || this.EndDate.Equals(StageDate)))
             {
                 return timeseries.getMap(StageDate); 
             }

@@ -62,6 +62,7 @@ namespace DalsaLor
             NetCDF.nc_open(netCdfFile, NetCDF.cmode.NC_NOWRITE, out ncid);
             float[,] map = NetCDF.readVariable2D(ncid, variableName);
             this.mapInfo = NetCDF.getMapInfo(ncid);
+            NetCDF.nc_close(ncid);
             this.date = Date.NOT_A_DATE;
 
             if (mapInfo == null)
@@ -98,6 +99,11 @@ namespace DalsaLor
             StreamReader file = new FileInfo(fileName).OpenText();
             int ncols, nrows, noData;
             this.mapInfo = GetMapInfo(file, out ncols, out nrows, out noData);
+            if (mapInfo == null)
+            {
+                file.Close();
+                throw new Exception("Unable to construct GeoMap from ASCII file: " + fileName);
+            }
             float[,] m = new float[ncols, nrows];
 
             char[] delimiter = { ' ' };
@@ -119,7 +125,10 @@ namespace DalsaLor
                 }
             }
             catch
-            {}
+            {
+                file.Close();
+                throw;
+            }
             file.Close();
             
             map = new Compressed2dArray(m);
@@ -301,7 +310,7 @@ namespace DalsaLor
                     {
                         for (int k = 0; k < maps[i].NCols; k++)
                         {
-                            if (maps[i].GetValue(k, j) != 0)
+                            if (maps[i].GetValue(k, j) != 0 && !double.IsNaN(maps[i].GetValue(k, j)))
                                 newMap[k, j] = 1;
                         }
                     }

@@ -78,8 +78,16 @@ namespace DalsaLor
 		/// </summary>
 		/// <param name="errorCode"></param>
 		/// <returns></returns>
-		[DllImport("netcdf.dll")]
-		public static extern string nc_strerror(int errorCode);
+		public static string nc_strerror(int errorCode)
+		{
+			return Marshal.PtrToStringAnsi(nc_strerror_text(errorCode));
+		}
+
+		/// <summary>
+		/// The library's own static text, which the caller must not free.
+		/// </summary>
+		[DllImport("netcdf.dll", EntryPoint = "nc_strerror")]
+		private static extern IntPtr nc_strerror_text(int errorCode);
 
 		#region Dataset functions.
 
@@ -237,7 +245,7 @@ namespace DalsaLor
 		/// For the unlimited dimension, this is the number of records written so far.</param>
 		/// <returns></returns>
 		[DllImport("netcdf.dll")]
-		private static extern int nc_inq_dimlen(int ncid, int dimid, out int dimLength);
+		private static extern int nc_inq_dimlen(int ncid, int dimid, out UIntPtr dimLength);
 
 		/// <summary>
 		/// This function renames a netCDF dimension. If the new name is longer than the old name, the netCDF dataset must be in define mode.
@@ -678,13 +686,13 @@ namespace DalsaLor
 			nc_inq_vardimid(ncid, xVarp, xDims);
 			nc_inq_vardimid(ncid, yVarp, yDims);
 
-			int xLength;
+			UIntPtr xLength;
 			nc_inq_dimlen(ncid, xDims[0], out xLength);
-			int yLength;
+			UIntPtr yLength;
 			nc_inq_dimlen(ncid, yDims[0], out yLength);
 
-			double[] xDoubles = new double[xLength];
-			double[] yDoubles = new double[yLength];
+			double[] xDoubles = new double[xLength.ToUInt32()];
+			double[] yDoubles = new double[yLength.ToUInt32()];
 
 			nc_get_var_double(ncid, xVarp, xDoubles);
 			nc_get_var_double(ncid, yVarp, yDoubles);
@@ -711,10 +719,10 @@ namespace DalsaLor
 
 			nc_inq_vardimid(ncid, timeVarp, timeDims);
 
-			int timeLength;
+			UIntPtr timeLength;
 			nc_inq_dimlen(ncid, timeDims[0], out timeLength);
 
-			int[] timeInts = new int[timeLength];
+			int[] timeInts = new int[timeLength.ToUInt32()];
 
 			nc_get_var_int(ncid, timeVarp, timeInts);
 
@@ -763,7 +771,10 @@ namespace DalsaLor
 		public static float[,,] readVariable3D(int ncid, string name)
 		{
 			int varp;
-			nc_inq_varid(ncid, name, out varp);
+			if(nc_inq_varid(ncid, name, out varp) != 0)
+			{
+				throw new ArgumentException("unable to find " + name + " variable, ncid: " + ncid);
+			}
 
 			int numDims;
 			nc_inq_varndims(ncid, varp, out numDims);
@@ -787,7 +798,9 @@ namespace DalsaLor
 			int[] dimLengths = new int[numDims];
 			for(int i = 0; i < numDims; i++)
 			{
-				nc_inq_dimlen(ncid, dims[i], out dimLengths[i]);
+				UIntPtr dimLength;
+				nc_inq_dimlen(ncid, dims[i], out dimLength);
+				dimLengths[i] = (int)dimLength.ToUInt32();
 			}
 
 			float[] flatData = new float[dimLengths[0]*dimLengths[1]*dimLengths[2]];
@@ -806,7 +819,10 @@ namespace DalsaLor
 		public static float[,] readVariable2D(int ncid, string name)
 		{
 			int varp;
-			nc_inq_varid(ncid, name, out varp);
+			if(nc_inq_varid(ncid, name, out varp) != 0)
+			{
+				throw new ArgumentException("unable to find " + name + " variable, ncid: " + ncid);
+			}
 
 			int numDims;
 			nc_inq_varndims(ncid, varp, out numDims);
@@ -830,7 +846,9 @@ namespace DalsaLor
 			int[] dimLengths = new int[numDims];
 			for(int i = 0; i < numDims; i++)
 			{
-				nc_inq_dimlen(ncid, dims[i], out dimLengths[i]);
+				UIntPtr dimLength;
+				nc_inq_dimlen(ncid, dims[i], out dimLength);
+				dimLengths[i] = (int)dimLength.ToUInt32();
 			}
 
 			float[] flatData = new float[dimLengths[0]*dimLengths[1]];

@@ -27,7 +27,7 @@ namespace DalsaLor
 
         public override bool Equals(object obj)
         {
-            if ((object)obj.GetType() != (object)this.GetType())
+            if (obj == null || (object)obj.GetType() != (object)this.GetType())
                 return false;
 
             MapInfo mapInfo = (MapInfo)obj;
@@ -43,7 +43,7 @@ namespace DalsaLor
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return Xcorner.GetHashCode() ^ Ycorner.GetHashCode() ^ CellSize.GetHashCode();
         }
 
     }

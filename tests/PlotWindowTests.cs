@@ -81,6 +81,7 @@ namespace DalsaLor.Tests
             Assert.Equal(new[] { "110", "197", "283", "370", "457", "543", "630" }, Control<Label[]>("yLabels").Select(l => l.Text));
             Assert.Equal(new[] { "0 m", "141 m", "282 m", "424 m" }, Control<Label[]>("xLabels").Select(l => l.Text));
             Assert.False(Control<Button>("slopeButton").Enabled);
+            Assert.Equal(0, Inputs.OpenFiles(Control<string>("netCdfPath")));
         }
 
         [Fact]
