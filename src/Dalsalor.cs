@@ -194,6 +194,8 @@ namespace DalsaLor
 			DateLabel.Text = currentDate.Month.ToString() + "/" + currentDate.Day.ToString() + "/" + currentDate.Year;
 			stepTextBox.Text = "1";
 			LoadData();
+			if(GData == null)
+				return;
 			
 			//convert all the slope points
 			slopePointsList = GetSlopePoints();
@@ -670,6 +672,8 @@ namespace DalsaLor
 		protected override void OnLoad(EventArgs e)
 		{
 			base.OnLoad(e);
+			if(GData == null)
+				return;
 			this.MinimumSize = new Size(Dalsalor.MINIMUM_FORM_WIDTH, this.Height + (this.Height - this.ClientRectangle.Height) + 20);
 			TransectViewLayOut();
 			drawGraph();
@@ -865,6 +869,7 @@ namespace DalsaLor
 			catch(Exception e)
 			{
 				System.Windows.Forms.MessageBox.Show("Unable to load points from points file\n"+e.Message,"Error loading points");
+				Application.Exit();
 				return;
 			}
 
@@ -949,8 +954,8 @@ namespace DalsaLor
 			}
 			
 			reader.Close();
-			if(list_of_points.Count<1)
-				throw new Exception("No points obtained from input file");
+			if(list_of_points.Count<2)
+				throw new Exception("Fewer than two points obtained from input file");
 
 			for(int i=0; i < list_of_points.Count-1; ++i)
 			{
@@ -995,6 +1000,7 @@ namespace DalsaLor
 			catch
 			{
 				System.Windows.Forms.MessageBox.Show("cannot open "+path);
+				reader.Close();
 				return;
 			}
 			reader.Close();
@@ -1188,7 +1194,7 @@ namespace DalsaLor
 			}
 			if(minY%10 != 0)
 			{
-				minY = (int) minY/10;
+				minY = Math.Floor(minY/10);
 				minY = 10 * minY;
 			}
 		}
@@ -1219,7 +1225,7 @@ namespace DalsaLor
 							if(stringY <= taken[k].Y + taken[k].Height)
 							{
 								stringY = taken[k].Y + taken[k].Height + 1;
-								k = 0;
+								k = -1;
 							}
 					}
 					GraphicsState state = g.Save();
@@ -1256,7 +1262,11 @@ namespace DalsaLor
 
 			drawObservations(g);
 
+			g.Dispose();
+			Image shownImage = graph.Image;
 			graph.Image = tmpImage;
+			if(shownImage != null)
+				shownImage.Dispose();
 		}
 
 		private void DrawXLabels()
@@ -1436,12 +1446,13 @@ namespace DalsaLor
                           
 			//For every successive pair of points, print out the slope, along with any relevant info
 			//i.e. the calculated points and dates of when the slope was calculated.
+			TextWriter tw = null;
 			try
 			{
 				//Overwrite if necessary
 				if(System.IO.File.Exists(saveSlope.FileName))
 					System.IO.File.Delete(saveSlope.FileName);
-				TextWriter tw = new StreamWriter(saveSlope.FileName);
+				tw = new StreamWriter(saveSlope.FileName);
 				tw.WriteLine("The slope interval used to create this file was " + this.slopeDistance.ToString() + " m");
 				tw.WriteLine();
 				tw.WriteLine("Date\tX_StartUTM\tY_StartUTM\tX_EndUTM\tY_EndUTM\tSlope (cm/m)");
@@ -1458,12 +1469,20 @@ namespace DalsaLor
 			}
 			catch
 			{
+				if(tw != null)
+					tw.Close();
 				MessageBox.Show("There was an error while saving the slopes file. The slopes may not have been saved.","Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
 			}
 		}
 
 		private void drawObservations(Graphics g)
 		{
+			for(int c = observersPanel.Controls.Count - 1; c >= 0; --c)
+			{
+				PictureBox legendEntry = (PictureBox)observersPanel.Controls[c];
+				legendEntry.Image.Dispose();
+				legendEntry.Dispose();
+			}
 			observersPanel.Controls.Clear();
 			PictureBox[] pb = new PictureBox[observersList.Count];
 			float i=0;
@@ -1512,7 +1531,7 @@ namespace DalsaLor
 												g.DrawImageUnscaled(observersList[j].Icon,new Point((int)(screenpoint.X-(observersList[j].Icon.Width/2)), (int)(screenpoint.Y-(observersList[j].Icon.Height/2))));
 											}
 										}
-										else
+										else if(GData.GetStage(currentDate) != null)
 										{
 											SizeF distToPoint = List_Of_TransectLegs[k].Distance(nextObservations[o].Location);
 											int m=0;
@@ -1565,10 +1584,13 @@ namespace DalsaLor
 					Bitmap temp1 = new Bitmap(1,1);
 					Graphics G = Graphics.FromImage(temp1);
 					SizeF strSize = G.MeasureString(currentObservers[p1].Name, DEFAULT_FONT);
+					G.Dispose();
+					temp1.Dispose();
 					temp1 = new Bitmap((int)(currentObservers[p1].Icon.Width + strSize.Width+16), Math.Max(currentObservers[p1].Icon.Height*2, (int)strSize.Height));
 					G = Graphics.FromImage(temp1);
 					G.DrawImage(currentObservers[p1].Icon, 2, temp1.Height/2 - currentObservers[p1].Icon.Height/2);
 					G.DrawString(currentObservers[p1].Name, DEFAULT_FONT, Brushes.Black, new PointF(currentObservers[p1].Icon.Width + 2, temp1.Height/2 - currentObservers[p1].Icon.Height/2));
+					G.Dispose();
 					
 					pb[p1] = new PictureBox();
 					pb[p1].Image = temp1;
@@ -1648,6 +1670,7 @@ namespace DalsaLor
 				double elevation = double.Parse(tokens[4]);
 				stations.Add(new Station(tokens[0],tokens[1],new DPoint(x,y), elevation));
 			}
+			reader.Close();
 			
 			for(int i=0; i<List_Of_TransectLegs.Count; ++i)
 			{

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Windows.Forms;
 using Xunit;
 
@@ -158,6 +159,24 @@ namespace DalsaLor.Tests
 
             Assert.False(form.Visible);
             Assert.True(Application.OpenForms.OfType<Dalsalor>().Single().Visible);
+        }
+
+        [Fact]
+        public void LoadWithOnePointStopsAtItsMessage()
+        {
+            Inputs.Fill(form, "", Inputs.TextFile("X,Y\n50,150\n"));
+
+            Exception shown = null;
+            ThreadExceptionEventHandler failed = (sender, e) => shown = e.Exception;
+            Application.ThreadException += failed;
+            Assert.Equal(new[] { "Error loading points" }, Inputs.Answering(delegate
+            {
+                Inputs.Get<Button>(form, "load").PerformClick();
+                Application.DoEvents();
+            }));
+            Application.ThreadException -= failed;
+            Assert.Null(shown);
+            Assert.True(form.IsDisposed);
         }
     }
 }

@@ -154,13 +154,13 @@ namespace DalsaLor.Tests
         }
 
         /// <summary>
-        /// Fills the input window with the grids, the bent transect, both observation files and
-        /// a width of 60 m.
+        /// Fills the input window with the grids (by default both stage files and the DEM), the
+        /// points file (by default the bent transect), both observation files and a width of 60 m.
         /// </summary>
-        public static void Fill(Form1 form, string slope)
+        public static void Fill(Form1 form, string slope, string points = null, params string[] grids)
         {
-            Get<TextBox>(form, "netCdfPath").Text = Grids("a_stage", "b_stage", "dem");
-            Get<TextBox>(form, "TransectFilePath").Text = Path.Combine(Data, "transect.csv");
+            Get<TextBox>(form, "netCdfPath").Text = Grids(grids.Length > 0 ? grids : new[] { "a_stage", "b_stage", "dem" });
+            Get<TextBox>(form, "TransectFilePath").Text = points ?? Path.Combine(Data, "transect.csv");
             Get<TextBox>(form, "stageObsFilePath").Text = Path.Combine(Data, "stageobs.txt");
             Get<TextBox>(form, "depthFilePath").Text = Path.Combine(Data, "depthobs.txt");
             foreach (string side in new[] { "Stage", "Depth" })
@@ -177,21 +177,26 @@ namespace DalsaLor.Tests
         /// The plot window that Load opens on the filled input window, with the test stations
         /// beside the program.
         /// </summary>
-        public static Dalsalor PlotWindow(string slope)
+        public static Dalsalor PlotWindow(string slope, params string[] grids)
         {
             string stations = Path.Combine(Application.StartupPath, "stations.txt");
             if (File.ReadAllText(stations) != File.ReadAllText(Path.Combine(Data, "stations.txt")))
                 File.Copy(Path.Combine(Data, "stations.txt"), stations, true);
             Form1 form = InputWindow();
-            Fill(form, slope);
+            Fill(form, slope, null, grids);
             Assert.Empty(Answering(() => Get<Button>(form, "load").PerformClick()));
             return Application.OpenForms.OfType<Dalsalor>().Single();
         }
 
+        /// <summary>
+        /// Disposes every window, then handles the messages left, among them the quit that
+        /// Application.Exit posts, which would otherwise end the next test's first message box.
+        /// </summary>
         public static void CloseAll()
         {
             foreach (Form form in Application.OpenForms.Cast<Form>().ToList())
                 form.Dispose();
+            Application.DoEvents();
         }
 
         /// <summary>

@@ -175,8 +175,10 @@ namespace DalsaLor.Tests
 
             Panel legend = Control<Panel>("observersPanel");
             Assert.Equal(2, legend.Controls.Count);
+            Control shown = legend.Controls[0];
             Control<CheckBox>("ObservationCheckBox").Checked = false;
             Assert.Empty(legend.Controls);
+            Assert.True(shown.IsDisposed);
             Assert.False(Control<GroupBox>("depthObservation").Enabled);
 
             Control<RadioButton>("kmRadioButton").Checked = true;
@@ -196,6 +198,16 @@ namespace DalsaLor.Tests
             Control<RadioButton>("aboveGround").Checked = true;
             Assert.True(Inputs.Drawn(window, 100, 121, Color.Purple));
             Assert.False(Inputs.Drawn(window, 100, 301, Color.Purple));
+        }
+
+        [Fact]
+        public void DepthObservationOnADateWithoutStageIsLeftOut()
+        {
+            window = Inputs.PlotWindow("", "gap_stage", "dem");
+
+            Click("stepFwd");
+            Assert.Equal("12/31/2007", ShownDate);
+            Assert.True(Inputs.Drawn(window, 0, 110, Color.Brown));
         }
 
         [Fact]
