@@ -394,28 +394,28 @@ namespace DalsaLor
 
 			Image imgTmp = DalsaLor.Properties.Resources.db_animatefwd.ToBitmap(); 
 			float scaleFactor = 0.7f;
-			playImage = new Bitmap((int)((float)(BROWSE_BUTTON_SIDE) * scaleFactor), (int)((float)(BROWSE_BUTTON_SIDE) * scaleFactor));
+			playImage = new Bitmap((int)(BROWSE_BUTTON_SIDE * scaleFactor), (int)(BROWSE_BUTTON_SIDE * scaleFactor));
 			Graphics g = Graphics.FromImage(playImage);
 			g.DrawImage(imgTmp, 0, 0, playImage.Width, playImage.Height);
 
 			imgTmp = DalsaLor.Properties.Resources.stop_2.ToBitmap(); 
-			stopImage = new Bitmap((int)((float)(BROWSE_BUTTON_SIDE) * scaleFactor), (int)((float)(BROWSE_BUTTON_SIDE) * scaleFactor));
+			stopImage = new Bitmap((int)(BROWSE_BUTTON_SIDE * scaleFactor), (int)(BROWSE_BUTTON_SIDE * scaleFactor));
 			g = Graphics.FromImage(stopImage);
 			g.DrawImage(imgTmp, 0, 0, stopImage.Width, stopImage.Height);
 
 			imgTmp = DalsaLor.Properties.Resources.db_animatebwd.ToBitmap(); 
-			backPlayImage = new Bitmap((int)((float)(BROWSE_BUTTON_SIDE) * scaleFactor), (int)((float)(BROWSE_BUTTON_SIDE) * scaleFactor));
+			backPlayImage = new Bitmap((int)(BROWSE_BUTTON_SIDE * scaleFactor), (int)(BROWSE_BUTTON_SIDE * scaleFactor));
 			g = Graphics.FromImage(backPlayImage);
 			g.DrawImage(imgTmp, 0, 0, backPlayImage.Width, backPlayImage.Height);
 
 			imgTmp = DalsaLor.Properties.Resources.db_next.ToBitmap(); 
-			stepFwdImage = new Bitmap((int)((float)(BROWSE_BUTTON_SIDE) * scaleFactor), (int)((float)(BROWSE_BUTTON_SIDE) * scaleFactor));
+			stepFwdImage = new Bitmap((int)(BROWSE_BUTTON_SIDE * scaleFactor), (int)(BROWSE_BUTTON_SIDE * scaleFactor));
 			g = Graphics.FromImage(stepFwdImage);
 			g.DrawImage(imgTmp, 0, 0, stepFwdImage.Width, stepFwdImage.Height);
 			stepFwd.Image = stepFwdImage;
 
 			imgTmp = DalsaLor.Properties.Resources.db_previous.ToBitmap(); 
-			stepBwdImage = new Bitmap((int)((float)(BROWSE_BUTTON_SIDE) * scaleFactor), (int)((float)(BROWSE_BUTTON_SIDE) * scaleFactor));
+			stepBwdImage = new Bitmap((int)(BROWSE_BUTTON_SIDE * scaleFactor), (int)(BROWSE_BUTTON_SIDE * scaleFactor));
 			g = Graphics.FromImage(stepBwdImage);
 			g.DrawImage(imgTmp, 0, 0, stepBwdImage.Width, stepBwdImage.Height);
 			stepBwd.Image = stepBwdImage;
@@ -1625,7 +1625,7 @@ namespace DalsaLor
 						PointF screenpoint = MapGeoToScreen(new DPoint(distToPoint, point));
 						if(!float.IsNaN(lastPoint.X) && !float.IsNaN(lastPoint.Y) && !float.IsNaN(screenpoint.X) && !float.IsNaN(screenpoint.Y) )
 						{
-							g.DrawLine(this.stagePen, lastPoint, new PointF((float)screenpoint.X,(float)screenpoint.Y));
+							g.DrawLine(this.stagePen, lastPoint, new PointF(screenpoint.X, screenpoint.Y));
 						}
 						lastPoint = new PointF(screenpoint.X, screenpoint.Y);
 					}
@@ -1648,7 +1648,7 @@ namespace DalsaLor
 					PointF screenpoint = MapGeoToScreen(new DPoint(distToPoint, point));
 					if(!float.IsNaN(lastPoint.X) && !float.IsNaN(lastPoint.Y) && !float.IsNaN(screenpoint.X) && !float.IsNaN(screenpoint.Y) )
 					{
-						g.DrawLine(demPen, lastPoint, new PointF((float)screenpoint.X,(float)screenpoint.Y));
+						g.DrawLine(demPen, lastPoint, new PointF(screenpoint.X, screenpoint.Y));
 					}
 					lastPoint = new PointF(screenpoint.X, screenpoint.Y);
 				}

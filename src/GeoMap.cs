@@ -424,7 +424,7 @@ namespace DalsaLor
         {
             if (obj == null)
                 return 1;
-            if ((object)obj.GetType() != (object)this.GetType())
+            if (obj.GetType() != this.GetType())
                 return 1;
             GeoMap gmap = (GeoMap)obj;
             if (this.Date.isAfter(gmap.Date))

@@ -13,9 +13,9 @@ namespace DalsaLor
 	{
 		#region Constants and Enumerations
 
-		private const byte NC_FILL_BYTE = (byte)255;
+		private const byte NC_FILL_BYTE = 255;
 		private const char NC_FILL_CHAR = (char)0;
-		private const short NC_FILL_SHORT = (short)-32767;
+		private const short NC_FILL_SHORT = -32767;
 		private const int NC_FILL_INT = -2147483647;
 		private const float NC_FILL_FLOAT = 9.9692099683868690E+36f;		/* near 15 * 2^119 = glibc "huge float" */
 		private const double NC_FILL_DOUBLE = 9.9692099683868690E+36;	/* near 15 * 2^959 = glibc "huge double" */

@@ -27,7 +27,7 @@ namespace DalsaLor
 
         public override bool Equals(object obj)
         {
-            if (obj == null || (object)obj.GetType() != (object)this.GetType())
+            if (obj == null || obj.GetType() != this.GetType())
                 return false;
 
             MapInfo mapInfo = (MapInfo)obj;
