@@ -1464,7 +1464,6 @@ namespace DalsaLor
 						tw.WriteLine(slopeDate + '\t' + slopePointsList[j-1].X + '\t' + slopePointsList[j-1].Y + '\t' + slopePointsList[j].X + '\t' + slopePointsList[j].Y + '\t' + ((transectLegSlopePoints[j].Y-transectLegSlopePoints[j-1].Y)/(transectLegSlopePoints[j].X-transectLegSlopePoints[j-1].X)));
 				}
 				tw.Close();
-				FileInfo fileInfo = new FileInfo(saveSlope.FileName);
 				MessageBox.Show("The slopes file \""+saveSlope.FileName+"\" was successfully written.", "Success", MessageBoxButtons.OK, MessageBoxIcon.Information);
 			}
 			catch
@@ -1733,13 +1732,12 @@ namespace DalsaLor
 
 		private String ObservationDate( Date date)
 		{
-			String dateToChange = null;
 			for(int i=0; i <observersList.Count; ++i)
 			{
 				if(observersList[i].GetObservations(date).Count>0)
 					return "";
 			}
-			return dateToChange;
+			return null;
 		}
 
 		private void stepFwd_Click(object sender, EventArgs e)

@@ -150,7 +150,6 @@ namespace DalsaLor
         public Form1()
         {
             Icon = Properties.Resources.e_icon;
-            Icon = Properties.Resources.e_icon;
 
             // InitializeComponent builds, wires and lays out every control before the border and
             // maximize settings are applied.
@@ -741,7 +740,6 @@ namespace DalsaLor
         /// Builds the form's controls.
         private void InitializeComponent()
         {
-            ComponentResourceManager resources = new ComponentResourceManager(typeof(Form1));
             this.components = new System.ComponentModel.Container();
             this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
@@ -1135,7 +1133,7 @@ namespace DalsaLor
             slopeTextLabel.Top = DepthMeasurement.Bottom + 16;
             slopeTextLabel.Left = DepthMeasurement.Left;
 
-            slopeTextBox.Top = slopeTextLabel.Top - 4; ;
+            slopeTextBox.Top = slopeTextLabel.Top - 4;
             slopeTextBox.Width = load.Width / 2;
             slopeTextBox.Left = slopeTextLabel.Right;
             slopeTextBox.Height = BROWSE_BUTTON_SIDE;

@@ -329,7 +329,7 @@ namespace DalsaLor
             this.max = double.NaN;
             double tmp;
             int x_len = this.NCols;
-            int y_len = this.NRows; ;
+            int y_len = this.NRows;
             for (int y = 0; y < y_len; y++)
             {
                 for (int x = 0; x < x_len; x++)
