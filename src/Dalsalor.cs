@@ -33,9 +33,9 @@ namespace DalsaLor
 		private int MAXIMUM_PANEL_WIDTH = Dalsalor.MINIMUM_FORM_WIDTH - 20;
 		
 		#endregion
-		private int stationLetterHeight= 7;
+		private int stationLetterHeight= INITIAL_LETTER_HEIGHT;
 
-		private Font LABEL_FONT = new Font(FontFamily.GenericSansSerif, 7.0f, FontStyle.Regular);
+		private Font LABEL_FONT = new Font(FontFamily.GenericSansSerif, INITIAL_LETTER_HEIGHT, FontStyle.Regular);
 		private readonly static Font DEFAULT_BOLD_FONT = new Font(FontFamily.GenericSansSerif, 14.0f, FontStyle.Regular, GraphicsUnit.Pixel);
 		private readonly static Font DEFAULT_FONT = new Font(FontFamily.GenericSansSerif, 12.0f, FontStyle.Regular, GraphicsUnit.Pixel);
 		private Font DATE_FONT = new Font(FontFamily.GenericSansSerif, 38.0f, FontStyle.Regular, GraphicsUnit.Pixel);
@@ -568,7 +568,7 @@ namespace DalsaLor
 				xLines[i] = new PictureBox();
 				xLines[i].BackColor = Color.Black;
 				xLines[i].Height = 8;
-				xLines[i].Width = 2;
+				xLines[i].Width = TICK_WIDTH;
 				this.Controls.Add(xLines[i]);
 				this.Controls.Add(xLabels[i]);
 			}
@@ -835,7 +835,7 @@ namespace DalsaLor
 				xLabels[j].Left = this.graph.Left + this.graph.Width * j / (this.PointsOnXAxis - 1) - 17;
 				xLabels[j].Top = this.graph.Bottom + Dalsalor.CONTROL_GAP_H + Dalsalor.CONTROL_GAP_V_SMALL;
 				if(j==xLines.Length-1)
-					xLines[j].Left = this.graph.Right - 2;
+					xLines[j].Left = this.graph.Right - TICK_WIDTH;
 				else
 					xLines[j].Left = this.graph.Left + this.graph.Width * j / (this.PointsOnXAxis - 1);
 				xLines[j].Top = this.graph.Bottom;
@@ -847,11 +847,11 @@ namespace DalsaLor
 				yLabels[j].Left = this.YLabel.Width + 5;
 				yLabels[j].Top = this.graph.Bottom - this.graph.Height * j / (this.PointsOnYAxis - 1) - yLabels[j].Height/2;
 
-				yLines[j].Width = 10;
-				yLines[j].Height = 2;
-				yLines[j].Left = this.graph.Left - 10;
+				yLines[j].Width = TICK_LENGTH;
+				yLines[j].Height = TICK_WIDTH;
+				yLines[j].Left = this.graph.Left - TICK_LENGTH;
 				if(j==0)
-					yLines[j].Top = this.graph.Bottom - 2;
+					yLines[j].Top = this.graph.Bottom - TICK_WIDTH;
 				else
 					yLines[j].Top = this.graph.Bottom - this.graph.Height * j / (this.PointsOnYAxis - 1);
 			}

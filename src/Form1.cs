@@ -1038,13 +1038,13 @@ namespace DalsaLor
             // For a client width of 700: panel width 680, each column 330, left column at 5 and
             // right column at 5+330+10 = 345.
             controlPanel.Left = panelLeft; controlPanel.Width = panelWidth;
-            leftControlPanel.Width = controlPanel.Width / 2 - 10;
+            leftControlPanel.Width = controlPanel.Width / 2 - CONTROL_GAP_H;
             rightControlPanel.Width = leftControlPanel.Width;
             leftControlPanel.Left = panelLeft/2;
-            rightControlPanel.Left = leftControlPanel.Right + 10;
+            rightControlPanel.Left = leftControlPanel.Right + CONTROL_GAP_H;
 
             netCdfPathLabel.Left = 0; netCdfPathLabel.Top = 0; netCdfPathLabel.Width = leftControlPanel.Width;
-            netCdfPath.Left = netCdfPathLabel.Left; netCdfPath.Top = netCdfPathLabel.Bottom; netCdfPath.Width = leftControlPanel.Width - BROWSE_BUTTON_SIDE - 10;
+            netCdfPath.Left = netCdfPathLabel.Left; netCdfPath.Top = netCdfPathLabel.Bottom; netCdfPath.Width = leftControlPanel.Width - BROWSE_BUTTON_SIDE - CONTROL_GAP_H;
             // The browse button sits at the column's right edge, 4 pixels above its text box, and
             // is brought to the front so it draws over its neighbours.
             netCdfPathBrowse.Left = leftControlPanel.Width - netCdfPathBrowse.Width; netCdfPathBrowse.Top = netCdfPathLabel.Bottom - 4; netCdfPathBrowse.BringToFront();
@@ -1059,20 +1059,20 @@ namespace DalsaLor
             // The stage section starts 16 pixels under the end date. The depth section copies this
             // top and uses the same +10, +5, +10, +5, +10 gaps, so the two sections' rows line up
             // across the columns.
-            StageObsFileLabel.Left = 0; StageObsFileLabel.Top = endDate.Bottom + 16; StageObsFileLabel.Width = netCdfPathLabel.Width;
+            StageObsFileLabel.Left = 0; StageObsFileLabel.Top = endDate.Bottom + CONTROL_GAP_V_LARGE; StageObsFileLabel.Width = netCdfPathLabel.Width;
             stageObsFilePath.Left = 0; stageObsFilePath.Top = StageObsFileLabel.Bottom; stageObsFilePath.Width = netCdfPath.Width;
             stagePathBrowse.Left = leftControlPanel.Width - netCdfPathBrowse.Width; stagePathBrowse.Top = StageObsFileLabel.Bottom - 4; stagePathBrowse.BringToFront();
 
             StageXLabel.Left = stageObsFilePath.Left; StageXLabel.Top = stageObsFilePath.Bottom + 10; StageXLabel.Width = StageObsFileLabel.Width;
             StageX.Left = StageXLabel.Left; StageX.Top = StageXLabel.Bottom; StageX.Width = StageXLabel.Width;
 
-            StageYLabel.Left = StageX.Left; StageYLabel.Top = StageX.Bottom + 5; StageYLabel.Width = StageXLabel.Width;
+            StageYLabel.Left = StageX.Left; StageYLabel.Top = StageX.Bottom + CONTROL_GAP_V_MEDIUM; StageYLabel.Width = StageXLabel.Width;
             StageY.Left = StageX.Left; StageY.Top = StageYLabel.Bottom; StageY.Width = StageX.Width;
 
             StageObserverNameLabel.Left = StageY.Left; StageObserverNameLabel.Top = StageY.Bottom + 10; StageObserverNameLabel.Width = StageYLabel.Width;
             StageObserverName.Left = StageObserverNameLabel.Left; StageObserverName.Top = StageObserverNameLabel.Bottom; StageObserverName.Width = StageObserverNameLabel.Width;
 
-            StageDateLabel.Left = StageObserverName.Left; StageDateLabel.Top = StageObserverName.Bottom + 5; StageDateLabel.Width = StageObserverNameLabel.Width;
+            StageDateLabel.Left = StageObserverName.Left; StageDateLabel.Top = StageObserverName.Bottom + CONTROL_GAP_V_MEDIUM; StageDateLabel.Width = StageObserverNameLabel.Width;
             StageDate.Left = StageDateLabel.Left; StageDate.Top = StageDateLabel.Bottom; StageDate.Width = StageDateLabel.Width;
 
             StageMeasurementLabel.Left = StageDate.Left; StageMeasurementLabel.Top = StageDate.Bottom + 10; StageMeasurementLabel.Width = StageDateLabel.Width;
@@ -1101,13 +1101,13 @@ namespace DalsaLor
             DepthXLabel.Left = depthFilePath.Left; DepthXLabel.Top = depthFilePath.Bottom + 10; DepthXLabel.Width = depthFileLabel.Width;
             DepthX.Left = DepthXLabel.Left; DepthX.Top = DepthXLabel.Bottom; DepthX.Width = DepthXLabel.Width;
 
-            DepthYLabel.Left = DepthX.Left; DepthYLabel.Top = DepthX.Bottom + 5; DepthYLabel.Width = DepthXLabel.Width;
+            DepthYLabel.Left = DepthX.Left; DepthYLabel.Top = DepthX.Bottom + CONTROL_GAP_V_MEDIUM; DepthYLabel.Width = DepthXLabel.Width;
             DepthY.Left = DepthX.Left; DepthY.Top = DepthYLabel.Bottom; DepthY.Width = DepthX.Width;
 
             DepthObserverNameLabel.Left = DepthY.Left; DepthObserverNameLabel.Top = DepthY.Bottom + 10; DepthObserverNameLabel.Width = DepthYLabel.Width;
             DepthObserverName.Left = DepthObserverNameLabel.Left; DepthObserverName.Top = DepthObserverNameLabel.Bottom; DepthObserverName.Width = DepthObserverNameLabel.Width;
 
-            DepthDateLabel.Left = DepthObserverName.Left; DepthDateLabel.Top = DepthObserverName.Bottom + 5; DepthDateLabel.Width = DepthObserverNameLabel.Width;
+            DepthDateLabel.Left = DepthObserverName.Left; DepthDateLabel.Top = DepthObserverName.Bottom + CONTROL_GAP_V_MEDIUM; DepthDateLabel.Width = DepthObserverNameLabel.Width;
             DepthDate.Left = DepthDateLabel.Left; DepthDate.Top = DepthDateLabel.Bottom; DepthDate.Width = DepthDateLabel.Width;
 
             DepthMeasurementLabel.Left = DepthDate.Left; DepthMeasurementLabel.Top = DepthDate.Bottom + 10; DepthMeasurementLabel.Width = DepthDateLabel.Width;
@@ -1116,7 +1116,7 @@ namespace DalsaLor
             // AutoSize makes Right follow the text, so the width box can be placed just after the
             // label's text.
             TransectWidthLabel.AutoSize = true;
-            TransectWidthLabel.Top = StageMeasurement.Bottom + 16;
+            TransectWidthLabel.Top = StageMeasurement.Bottom + CONTROL_GAP_V_LARGE;
             TransectWidthLabel.Left = StageMeasurement.Left;
 
             // Half the Load button's width, 45 pixels.
@@ -1130,7 +1130,7 @@ namespace DalsaLor
             widthUnitsLabel.Width = rightControlPanel.Width - TransectWidthTextBox.Right;
 
             slopeTextLabel.AutoSize = true;
-            slopeTextLabel.Top = DepthMeasurement.Bottom + 16;
+            slopeTextLabel.Top = DepthMeasurement.Bottom + CONTROL_GAP_V_LARGE;
             slopeTextLabel.Left = DepthMeasurement.Left;
 
             slopeTextBox.Top = slopeTextLabel.Top - 4;
