@@ -119,13 +119,13 @@ namespace DalsaLor
 
 		private int StageXCol;
 		private int StageYCol;
-		private int StageObsName;
+		private int StageObsNameCol;
 		private int StageDateCol;
 		private int StageValCol;
 
 		private int DepthXCol;
 		private int DepthYCol;
-		private int DepthObsName;
+		private int DepthObsNameCol;
 		private int DepthDateCol;
 		private int DepthValCol;
 
@@ -179,10 +179,10 @@ namespace DalsaLor
 			this.DepthObsFilePath = depthObsFilePath;
 			this.StageXCol = stageXColumn;
 			this.StageYCol = stageYColumn;
-			this.StageObsName = stageNameColumn; 
+			this.StageObsNameCol = stageNameColumn; 
 			this.StageValCol = stageValueColumn; 
 			this.StageDateCol = stageDateColumn; 
-			this.DepthObsName = depthNameColumn;
+			this.DepthObsNameCol = depthNameColumn;
 			this.DepthXCol = depthXColumn; 
 			this.DepthYCol = depthYColumn;
 			this.DepthDateCol = depthDateColumn;
@@ -694,11 +694,11 @@ namespace DalsaLor
 			this.belowStage.AutoSize = true;
 			Size gbdsize = this.depthObservation.Size - this.depthObservation.DisplayRectangle.Size;
 
-			int temp = Math.Max(this.aboveGround.Width, this.belowStage.Width);
-			int temp1 = this.aboveGround.Height + this.belowStage.Height;
+			int depthButtonsWidth = Math.Max(this.aboveGround.Width, this.belowStage.Width);
+			int depthButtonsHeight = this.aboveGround.Height + this.belowStage.Height;
 
-			this.depthObservation.Height = temp1 + gbdsize.Height + Dalsalor.CONTROL_GAP_H;
-			this.depthObservation.Width = temp + gbdsize.Width;
+			this.depthObservation.Height = depthButtonsHeight + gbdsize.Height + Dalsalor.CONTROL_GAP_H;
+			this.depthObservation.Width = depthButtonsWidth + gbdsize.Width;
 			this.aboveGround.Location = new Point(this.depthObservation.DisplayRectangle.X, this.depthObservation.DisplayRectangle.Y + CONTROL_GAP_H);
             this.belowStage.Location = new Point(this.depthObservation.DisplayRectangle.X, this.aboveGround.Bottom);
 
@@ -708,11 +708,11 @@ namespace DalsaLor
 			this.mi_RadioButton.AutoSize = true;
 			Size xAxisGroupBoxSize = this.xAxisGroupBox.Size - this.xAxisGroupBox.DisplayRectangle.Size;
 			
-			int temp3 = Math.Max(Math.Max(this.m_RadioButton.Width, this.kmRadioButton.Width), this.mi_RadioButton.Width);
-			int temp4 = this.m_RadioButton.Height + this.kmRadioButton.Height + this.mi_RadioButton.Height;
+			int xAxisButtonsWidth = Math.Max(Math.Max(this.m_RadioButton.Width, this.kmRadioButton.Width), this.mi_RadioButton.Width);
+			int xAxisButtonsHeight = this.m_RadioButton.Height + this.kmRadioButton.Height + this.mi_RadioButton.Height;
 
-			this.xAxisGroupBox.Height = temp4 + xAxisGroupBoxSize.Height;
-			this.xAxisGroupBox.Width = temp3 + xAxisGroupBoxSize.Width;
+			this.xAxisGroupBox.Height = xAxisButtonsHeight + xAxisGroupBoxSize.Height;
+			this.xAxisGroupBox.Width = xAxisButtonsWidth + xAxisGroupBoxSize.Width;
 			this.m_RadioButton.Location = new Point(this.xAxisGroupBox.DisplayRectangle.X, this.xAxisGroupBox.DisplayRectangle.Y);
 			this.kmRadioButton.Location = new Point(this.xAxisGroupBox.DisplayRectangle.X, this.m_RadioButton.Bottom);
 			this.mi_RadioButton.Location = new Point(this.xAxisGroupBox.DisplayRectangle.X, this.kmRadioButton.Bottom);
@@ -724,20 +724,20 @@ namespace DalsaLor
 			this.slopeCheckBox.AutoSize = true;
 			this.ObservationCheckBox.AutoSize = true;
 
-			int temp5 = Math.Max(Math.Max(this.minusButton.Height, this.plusButton.Height), this.StationLetterHeightLabel.Height);
-			int temp6 = Math.Max(Math.Max(Math.Max(Math.Max(this.depthObservation.Width, this.xAxisGroupBox.Width), this.ObservationCheckBox.Width), this.slopeCheckBox.Width), this.minusButton.Width + this.StationLetterHeightLabel.Width + this.plusButton.Width);
+			int letterHeightRowHeight = Math.Max(Math.Max(this.minusButton.Height, this.plusButton.Height), this.StationLetterHeightLabel.Height);
+			int displayOptionsWidth = Math.Max(Math.Max(Math.Max(Math.Max(this.depthObservation.Width, this.xAxisGroupBox.Width), this.ObservationCheckBox.Width), this.slopeCheckBox.Width), this.minusButton.Width + this.StationLetterHeightLabel.Width + this.plusButton.Width);
 			
-			this.minusButton.Location = new Point((temp6 - (this.minusButton.Width + this.StationLetterHeightLabel.Width + this.plusButton.Width))/2 + this.displayOptions.DisplayRectangle.X, (temp5 - this.minusButton.Height)/2 + this.displayOptions.DisplayRectangle.Y);
-			this.StationLetterHeightLabel.Location = new Point(this.minusButton.Right, (temp5 - this.StationLetterHeightLabel.Height)/2 + this.displayOptions.DisplayRectangle.Y);
-			this.plusButton.Location = new Point(this.StationLetterHeightLabel.Right, (temp5 - this.plusButton.Height)/2 + this.displayOptions.DisplayRectangle.Y);
+			this.minusButton.Location = new Point((displayOptionsWidth - (this.minusButton.Width + this.StationLetterHeightLabel.Width + this.plusButton.Width))/2 + this.displayOptions.DisplayRectangle.X, (letterHeightRowHeight - this.minusButton.Height)/2 + this.displayOptions.DisplayRectangle.Y);
+			this.StationLetterHeightLabel.Location = new Point(this.minusButton.Right, (letterHeightRowHeight - this.StationLetterHeightLabel.Height)/2 + this.displayOptions.DisplayRectangle.Y);
+			this.plusButton.Location = new Point(this.StationLetterHeightLabel.Right, (letterHeightRowHeight - this.plusButton.Height)/2 + this.displayOptions.DisplayRectangle.Y);
 
-			this.slopeCheckBox.Location = new Point((temp6 - this.ObservationCheckBox.Width)/2 + this.displayOptions.DisplayRectangle.X, this.displayOptions.DisplayRectangle.Y + temp5 + Dalsalor.CONTROL_GAP_V_MEDIUM);
-			this.ObservationCheckBox.Location = new Point((temp6 - this.ObservationCheckBox.Width)/2 + this.displayOptions.DisplayRectangle.X, slopeCheckBox.Bottom + Dalsalor.CONTROL_GAP_V_MEDIUM);
-			this.depthObservation.Location = new Point((temp6 - this.depthObservation.Width)/2 + this.displayOptions.DisplayRectangle.X, this.ObservationCheckBox.Bottom);
+			this.slopeCheckBox.Location = new Point((displayOptionsWidth - this.ObservationCheckBox.Width)/2 + this.displayOptions.DisplayRectangle.X, this.displayOptions.DisplayRectangle.Y + letterHeightRowHeight + Dalsalor.CONTROL_GAP_V_MEDIUM);
+			this.ObservationCheckBox.Location = new Point((displayOptionsWidth - this.ObservationCheckBox.Width)/2 + this.displayOptions.DisplayRectangle.X, slopeCheckBox.Bottom + Dalsalor.CONTROL_GAP_V_MEDIUM);
+			this.depthObservation.Location = new Point((displayOptionsWidth - this.depthObservation.Width)/2 + this.displayOptions.DisplayRectangle.X, this.ObservationCheckBox.Bottom);
 			
-			this.xAxisGroupBox.Location = new Point((temp6 - this.xAxisGroupBox.Width)/2 + this.displayOptions.DisplayRectangle.X, this.depthObservation.Bottom + CONTROL_GAP_V_MEDIUM);
+			this.xAxisGroupBox.Location = new Point((displayOptionsWidth - this.xAxisGroupBox.Width)/2 + this.displayOptions.DisplayRectangle.X, this.depthObservation.Bottom + CONTROL_GAP_V_MEDIUM);
 			this.displayOptions.Height = this.xAxisGroupBox.Bottom + displayOptionsSize.Height/2;
-			this.displayOptions.Width = temp6 + displayOptionsSize.Width;
+			this.displayOptions.Width = displayOptionsWidth + displayOptionsSize.Width;
 
 
 			//AnimationControl
@@ -748,17 +748,17 @@ namespace DalsaLor
 			this.loopCheckBox.AutoSize = true;
 
 			Size AnimationControlSize = this.AnimationControl.Size - this.AnimationControl.DisplayRectangle.Size;
-			int temp7 = Math.Max(Math.Max(this.trackbar.Height, this.trackbarSlowLabel.Height), this.trackbarFastLabel.Height);
+			int trackbarRowHeight = Math.Max(Math.Max(this.trackbar.Height, this.trackbarSlowLabel.Height), this.trackbarFastLabel.Height);
 
-			this.trackbarSlowLabel.Location = new Point(this.AnimationControl.DisplayRectangle.X, AnimationControlSize.Height/2 + this.animateBwd.Height + (temp7 - this.trackbarSlowLabel.Height)/2 + CONTROL_GAP_H);
-			this.trackbar.Location = new Point(this.trackbarSlowLabel.Right, AnimationControlSize.Height/2 + this.animateBwd.Height + (temp7 - this.trackbar.Height)/2 + CONTROL_GAP_H);
-			this.trackbarFastLabel.Location = new Point(this.trackbar.Right, AnimationControlSize.Height/2 + this.animateBwd.Height + (temp7 - this.trackbarFastLabel.Height)/2 + CONTROL_GAP_H);
+			this.trackbarSlowLabel.Location = new Point(this.AnimationControl.DisplayRectangle.X, AnimationControlSize.Height/2 + this.animateBwd.Height + (trackbarRowHeight - this.trackbarSlowLabel.Height)/2 + CONTROL_GAP_H);
+			this.trackbar.Location = new Point(this.trackbarSlowLabel.Right, AnimationControlSize.Height/2 + this.animateBwd.Height + (trackbarRowHeight - this.trackbar.Height)/2 + CONTROL_GAP_H);
+			this.trackbarFastLabel.Location = new Point(this.trackbar.Right, AnimationControlSize.Height/2 + this.animateBwd.Height + (trackbarRowHeight - this.trackbarFastLabel.Height)/2 + CONTROL_GAP_H);
 
 			this.AnimationControl.Width = this.trackbarFastLabel.Right + AnimationControlSize.Width/2;
 			this.animateBwd.Location = new Point(this.AnimationControl.DisplayRectangle.Location.X + this.AnimationControl.Width/8, this.AnimationControl.DisplayRectangle.Y);
 			this.stopAnimate.Location = new Point(this.AnimationControl.DisplayRectangle.Location.X + this.AnimationControl.DisplayRectangle.Width/2 - this.stopAnimate.Width/2, this.animateBwd.Top);
 			this.animateFwd.Location = new Point(this.AnimationControl.DisplayRectangle.Location.X - this.AnimationControl.Width/8 + this.AnimationControl.DisplayRectangle.Right - this.animateFwd.Width - AnimationControlSize.Width/2, this.animateBwd.Top);
-			this.loopCheckBox.Location = new Point(this.AnimationControl.DisplayRectangle.Location.X + this.AnimationControl.DisplayRectangle.Width/2 - this.loopCheckBox.Width/2, temp7 + this.stopAnimate.Height + this.AnimationControl.DisplayRectangle.Top);
+			this.loopCheckBox.Location = new Point(this.AnimationControl.DisplayRectangle.Location.X + this.AnimationControl.DisplayRectangle.Width/2 - this.loopCheckBox.Width/2, trackbarRowHeight + this.stopAnimate.Height + this.AnimationControl.DisplayRectangle.Top);
 			this.AnimationControl.Height = this.loopCheckBox.Bottom + AnimationControlSize.Width/2;
 
 
@@ -769,22 +769,22 @@ namespace DalsaLor
 			this.step2NextDate.AutoSize = true;
 			this.stepTextLabel.AutoSize = true;
 
-			int temp8 = Math.Max(Math.Max(this.stepBwd.Height, this.stepFwd.Height), this.step2NextDate.Height + Math.Max(Math.Max(this.step.Height, this.stepTextLabel.Height), this.stepTextBox.Height));
+			int dateControlContentHeight = Math.Max(Math.Max(this.stepBwd.Height, this.stepFwd.Height), this.step2NextDate.Height + Math.Max(Math.Max(this.step.Height, this.stepTextLabel.Height), this.stepTextBox.Height));
 		
 			Size DateControlSize = this.DateControl.Size - this.DateControl.DisplayRectangle.Size;
-			this.DateControl.Height = temp8 + DateControlSize.Height;
+			this.DateControl.Height = dateControlContentHeight + DateControlSize.Height;
 
-			this.stepBwd.Location = new Point(this.DateControl.DisplayRectangle.X, temp8/2 - this.stepBwd.Height/2 + this.DateControl.DisplayRectangle.Y);
+			this.stepBwd.Location = new Point(this.DateControl.DisplayRectangle.X, dateControlContentHeight/2 - this.stepBwd.Height/2 + this.DateControl.DisplayRectangle.Y);
 			
-			int temp9 = Math.Max(Math.Max(this.step.Height, this.stepTextBox.Height), this.stepTextLabel.Height); 
-			this.step.Location = new Point(this.stepBwd.Right + 5, this.DateControl.DisplayRectangle.Y + (temp9 - this.step.Height)/2);
-			this.stepTextBox.Location = new Point(this.step.Right, this.DateControl.DisplayRectangle.Y + (temp9 - this.stepTextBox.Height)/2);
-			this.stepTextLabel.Location = new Point(this.stepTextBox.Right, this.DateControl.DisplayRectangle.Y + (temp9 - this.stepTextLabel.Height)/2);
+			int stepRowHeight = Math.Max(Math.Max(this.step.Height, this.stepTextBox.Height), this.stepTextLabel.Height); 
+			this.step.Location = new Point(this.stepBwd.Right + 5, this.DateControl.DisplayRectangle.Y + (stepRowHeight - this.step.Height)/2);
+			this.stepTextBox.Location = new Point(this.step.Right, this.DateControl.DisplayRectangle.Y + (stepRowHeight - this.stepTextBox.Height)/2);
+			this.stepTextLabel.Location = new Point(this.stepTextBox.Right, this.DateControl.DisplayRectangle.Y + (stepRowHeight - this.stepTextLabel.Height)/2);
 
-			this.step2NextDate.Location = new Point(this.stepBwd.Right + 5 , this.DateControl.DisplayRectangle.Y + temp9);
+			this.step2NextDate.Location = new Point(this.stepBwd.Right + 5 , this.DateControl.DisplayRectangle.Y + stepRowHeight);
 					
-			int temp10 = Math.Max(this.stepTextLabel.Right, this.step2NextDate.Right);
-			this.stepFwd.Location = new Point(temp10, temp8/2 - stepFwd.Height/2 + this.DateControl.DisplayRectangle.Y);
+			int stepControlsRight = Math.Max(this.stepTextLabel.Right, this.step2NextDate.Right);
+			this.stepFwd.Location = new Point(stepControlsRight, dateControlContentHeight/2 - stepFwd.Height/2 + this.DateControl.DisplayRectangle.Y);
 			this.DateControl.Width = this.stepFwd.Right + DateControlSize.Width/2;
 
 
@@ -795,13 +795,13 @@ namespace DalsaLor
 			this.observersPanel.Location = new Point(displayOptions.Location.X, displayOptions.Bottom + Dalsalor.CONTROL_GAP_V_MEDIUM);
 			this.observersPanel.Width = this.displayOptions.Width;
 
-			int temp11 = Math.Max(Math.Max(this.InfoButton.Height, this.AnimationControl.Height), this.DateLabel.Height + this.DateControl.Height + 5) + Dalsalor.CONTROL_GAP_H;
+			int bottomRowHeight = Math.Max(Math.Max(this.InfoButton.Height, this.AnimationControl.Height), this.DateLabel.Height + this.DateControl.Height + 5) + Dalsalor.CONTROL_GAP_H;
 			
-			this.observersPanel.Height = this.ClientRectangle.Height - (30 + temp11 + this.displayOptions.Height);
-			this.AnimationControl.Location = new Point(this.Width - this.AnimationControl.Width - 10, this.ClientRectangle.Height - temp11 + 4 + (temp11 - this.AnimationControl.Height)/2);
+			this.observersPanel.Height = this.ClientRectangle.Height - (30 + bottomRowHeight + this.displayOptions.Height);
+			this.AnimationControl.Location = new Point(this.Width - this.AnimationControl.Width - 10, this.ClientRectangle.Height - bottomRowHeight + 4 + (bottomRowHeight - this.AnimationControl.Height)/2);
 			this.InfoButton.Location = new Point(5, this.ClientRectangle.Height - (this.slopeButton.Height + this.InfoButton.Height + Dalsalor.CONTROL_GAP_H));
 			this.DateControl.Location = new Point(this.ClientRectangle.Width/2 - this.DateControl.Width/2, this.ClientRectangle.Height - (this.DateControl.Height + Dalsalor.CONTROL_GAP_V_MEDIUM));
-			this.DateLabel.Location = new Point(this.ClientRectangle.Width/2 - this.DateLabel.Width/2, this.ClientRectangle.Height - temp11 + Dalsalor.CONTROL_GAP_V_MEDIUM + 8);
+			this.DateLabel.Location = new Point(this.ClientRectangle.Width/2 - this.DateLabel.Width/2, this.ClientRectangle.Height - bottomRowHeight + Dalsalor.CONTROL_GAP_V_MEDIUM + 8);
 
 			this.slopeButton.Location = new Point(this.InfoButton.Location.X + this.InfoButton.Width/2 - this.slopeButton.Width/2, this.ClientRectangle.Height - (slopeButton.Height + Dalsalor.CONTROL_GAP_V_MEDIUM));
 
@@ -891,7 +891,7 @@ namespace DalsaLor
 			if(stageObsFilePath!=null && stageObsFilePath!="")
 				try
 				{
-					readObservations(true, this.stageObsFilePath, StageXCol, StageYCol, StageDateCol, StageObsName, StageValCol);
+					readObservations(true, this.stageObsFilePath, StageXCol, StageYCol, StageDateCol, StageObsNameCol, StageValCol);
 				}
 				catch(Exception ex)
 				{
@@ -901,7 +901,7 @@ namespace DalsaLor
 			if(DepthObsFilePath!=null && DepthObsFilePath!="")
 				try
 				{
-					readObservations(false,this.DepthObsFilePath, DepthXCol, DepthYCol, DepthDateCol, DepthObsName, DepthValCol);
+					readObservations(false,this.DepthObsFilePath, DepthXCol, DepthYCol, DepthDateCol, DepthObsNameCol, DepthValCol);
 				}
 				catch(Exception ex)
 				{
@@ -1210,8 +1210,8 @@ namespace DalsaLor
 					DPoint station = List_Of_TransectLegs[i].GetStationLocation(j);
 					float distToStation = List_Of_TransectLegs[i].Distance(station).Width + maxDist;
 					PointF stationPoint = MapGeoToScreen(new DPoint(distToStation,0));
-					double elevation = List_Of_TransectLegs[i].Distance(station).Height;
-					String stationName = List_Of_TransectLegs[i].GetStationName(j)+" ("+((int)elevation).ToString()+" m)";
+					double distanceFromLeg = List_Of_TransectLegs[i].Distance(station).Height;
+					String stationName = List_Of_TransectLegs[i].GetStationName(j)+" ("+((int)distanceFromLeg).ToString()+" m)";
 
 					//draw vertical line at station location
 					g.DrawLine(this.stationline, stationPoint.X, 0, stationPoint.X, this.graph.Height - 2);
@@ -1484,7 +1484,7 @@ namespace DalsaLor
 			}
 			observersPanel.Controls.Clear();
 			PictureBox[] pb = new PictureBox[observersList.Count];
-			float i=0;
+			float legStart=0;
 			List<Observer> currentObservers = new List<Observer>();
 			if(ObservationCheckBox.Checked)
 			{
@@ -1512,8 +1512,8 @@ namespace DalsaLor
 													break;
 											if(m==0) //If it is the first point on the transect
 											{
-												PointF screendepthtopoint = MapGeoToScreen(new DPoint(i + distToPoint.Width, (float)(GData.DEM_MAP.GetValue(List_Of_TransectLegs[k][m])) + nextObservations[o].Measurement));
-												PointF endpoint = MapGeoToScreen(new DPoint(i + distToPoint.Width, (float)(GData.DEM_MAP.GetValue(List_Of_TransectLegs[k][m]))));
+												PointF screendepthtopoint = MapGeoToScreen(new DPoint(legStart + distToPoint.Width, (float)(GData.DEM_MAP.GetValue(List_Of_TransectLegs[k][m])) + nextObservations[o].Measurement));
+												PointF endpoint = MapGeoToScreen(new DPoint(legStart + distToPoint.Width, (float)(GData.DEM_MAP.GetValue(List_Of_TransectLegs[k][m]))));
 												g.DrawLine(observationline, screendepthtopoint, endpoint);
 												g.DrawImageUnscaled(observersList[j].Icon,new Point((int)(screendepthtopoint.X-(observersList[j].Icon.Width/2)), (int)(screendepthtopoint.Y-(observersList[j].Icon.Height/2))));
 											}
@@ -1524,8 +1524,8 @@ namespace DalsaLor
 												float distance_to_mpoint = List_Of_TransectLegs[k].Distance(List_Of_TransectLegs[k][m-1]).Width;
 												float distance_to_Bpoint = List_Of_TransectLegs[k].Distance(List_Of_TransectLegs[k][m]).Width;
 												float point = (((B-A)/(distance_to_Bpoint-distance_to_mpoint))*(distToPoint.Width-distance_to_mpoint))+A;
-												PointF screenpoint = MapGeoToScreen(new DPoint(i + distToPoint.Width, point + nextObservations[o].Measurement));
-												PointF endpoint = MapGeoToScreen(new DPoint(i + distToPoint.Width, point));
+												PointF screenpoint = MapGeoToScreen(new DPoint(legStart + distToPoint.Width, point + nextObservations[o].Measurement));
+												PointF endpoint = MapGeoToScreen(new DPoint(legStart + distToPoint.Width, point));
 												g.DrawLine(observationline, screenpoint, endpoint);
 												g.DrawImageUnscaled(observersList[j].Icon,new Point((int)(screenpoint.X-(observersList[j].Icon.Width/2)), (int)(screenpoint.Y-(observersList[j].Icon.Height/2))));
 											}
@@ -1541,8 +1541,8 @@ namespace DalsaLor
 											{
 												GeoMap currentGeoMap = GData.GetStage(currentDate);
 									
-												PointF surfacedepthtopoint = MapGeoToScreen(new DPoint(i + distToPoint.Width, (float)(currentGeoMap.GetValue(List_Of_TransectLegs[k][m])) - nextObservations[o].Measurement));
-												PointF endpoint = MapGeoToScreen(new DPoint(i + distToPoint.Width, (float)(currentGeoMap.GetValue(List_Of_TransectLegs[k][m]))));
+												PointF surfacedepthtopoint = MapGeoToScreen(new DPoint(legStart + distToPoint.Width, (float)(currentGeoMap.GetValue(List_Of_TransectLegs[k][m])) - nextObservations[o].Measurement));
+												PointF endpoint = MapGeoToScreen(new DPoint(legStart + distToPoint.Width, (float)(currentGeoMap.GetValue(List_Of_TransectLegs[k][m]))));
 												g.DrawLine(observationline, surfacedepthtopoint, endpoint);
 												g.DrawImage(observersList[j].Icon, new PointF(surfacedepthtopoint.X-(observersList[j].Icon.Width/2), surfacedepthtopoint.Y-(observersList[j].Icon.Height/2)));
 											}
@@ -1555,8 +1555,8 @@ namespace DalsaLor
 												float distance_to_mpoint = List_Of_TransectLegs[k].Distance(List_Of_TransectLegs[k][m-1]).Width;
 												float distance_to_Bpoint = List_Of_TransectLegs[k].Distance(List_Of_TransectLegs[k][m]).Width;
 												float point = (((B-A)/(distance_to_Bpoint-distance_to_mpoint))*(distToPoint.Width-distance_to_mpoint))+A;
-												PointF screenpoint = MapGeoToScreen(new DPoint(i + distToPoint.Width, point - nextObservations[o].Measurement));
-												PointF endpoint = MapGeoToScreen(new DPoint(i + distToPoint.Width, point));
+												PointF screenpoint = MapGeoToScreen(new DPoint(legStart + distToPoint.Width, point - nextObservations[o].Measurement));
+												PointF endpoint = MapGeoToScreen(new DPoint(legStart + distToPoint.Width, point));
 												g.DrawLine(observationline, screenpoint, endpoint);
 												g.DrawImage(observersList[j].Icon, new PointF(screenpoint.X-(observersList[j].Icon.Width/2), screenpoint.Y-(observersList[j].Icon.Height/2)));
 											}
@@ -1564,7 +1564,7 @@ namespace DalsaLor
 									}
 									else //type is stage
 									{
-										PointF p1 = MapGeoToScreen(new DPoint(i + dist.Width, nextObservations[o].Measurement));
+										PointF p1 = MapGeoToScreen(new DPoint(legStart + dist.Width, nextObservations[o].Measurement));
 										p1 = new PointF(p1.X-observersList[j].Icon.Width/2, p1.Y - observersList[j].Icon.Height/2);
 										g.DrawImage(observersList[j].Icon, p1);
 									}								
@@ -1572,35 +1572,35 @@ namespace DalsaLor
 							}
 						}
 					}
-					i += (float)List_Of_TransectLegs[k].Length();
+					legStart += (float)List_Of_TransectLegs[k].Length();
 				}
 				currentObservers.Sort(delegate(Observer o1, Observer o2)
 					{
 						return string.Compare(o1.Name, o2.Name);
 					});
-				for(int p1=0; p1< currentObservers.Count; ++p1)
+				for(int entry=0; entry< currentObservers.Count; ++entry)
 				{
-					Bitmap temp1 = new Bitmap(1,1);
-					Graphics G = Graphics.FromImage(temp1);
-					SizeF strSize = G.MeasureString(currentObservers[p1].Name, DEFAULT_FONT);
-					G.Dispose();
-					temp1.Dispose();
-					temp1 = new Bitmap((int)(currentObservers[p1].Icon.Width + strSize.Width+16), Math.Max(currentObservers[p1].Icon.Height*2, (int)strSize.Height));
-					G = Graphics.FromImage(temp1);
-					G.DrawImage(currentObservers[p1].Icon, 2, temp1.Height/2 - currentObservers[p1].Icon.Height/2);
-					G.DrawString(currentObservers[p1].Name, DEFAULT_FONT, Brushes.Black, new PointF(currentObservers[p1].Icon.Width + 2, temp1.Height/2 - currentObservers[p1].Icon.Height/2));
-					G.Dispose();
+					Bitmap legendImage = new Bitmap(1,1);
+					Graphics legendGraphics = Graphics.FromImage(legendImage);
+					SizeF strSize = legendGraphics.MeasureString(currentObservers[entry].Name, DEFAULT_FONT);
+					legendGraphics.Dispose();
+					legendImage.Dispose();
+					legendImage = new Bitmap((int)(currentObservers[entry].Icon.Width + strSize.Width+16), Math.Max(currentObservers[entry].Icon.Height*2, (int)strSize.Height));
+					legendGraphics = Graphics.FromImage(legendImage);
+					legendGraphics.DrawImage(currentObservers[entry].Icon, 2, legendImage.Height/2 - currentObservers[entry].Icon.Height/2);
+					legendGraphics.DrawString(currentObservers[entry].Name, DEFAULT_FONT, Brushes.Black, new PointF(currentObservers[entry].Icon.Width + 2, legendImage.Height/2 - currentObservers[entry].Icon.Height/2));
+					legendGraphics.Dispose();
 					
-					pb[p1] = new PictureBox();
-					pb[p1].Image = temp1;
-					pb[p1].Width = temp1.Width;
-					pb[p1].BackColor = Color.White;
-					pb[p1].Height = temp1.Height;
-					if(p1>0)
-						pb[p1].Location = new Point(0, pb[p1-1].Bottom);
+					pb[entry] = new PictureBox();
+					pb[entry].Image = legendImage;
+					pb[entry].Width = legendImage.Width;
+					pb[entry].BackColor = Color.White;
+					pb[entry].Height = legendImage.Height;
+					if(entry>0)
+						pb[entry].Location = new Point(0, pb[entry-1].Bottom);
 					else
-						pb[p1].Location = new Point(0, 0);
-					observersPanel.Controls.Add(pb[p1]);
+						pb[entry].Location = new Point(0, 0);
+					observersPanel.Controls.Add(pb[entry]);
 				}
 				return;
 			}
