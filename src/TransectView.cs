@@ -15,7 +15,7 @@ namespace DalsaLor
         DPoint legPoint1;
         DPoint legPoint2;
         double threshold;
-        double slope;
+        double perpendicularSlope;
         DPoint Polygonpoint1;
         DPoint Polygonpoint2;
         DPoint Polygonpoint3;
@@ -33,7 +33,7 @@ namespace DalsaLor
         {
             this.legPoint1 = dpt1;
             this.legPoint2 = dpt2;
-            this.slope = -(legPoint2.X - legPoint1.X) / (legPoint2.Y - legPoint1.Y);
+            this.perpendicularSlope = -(legPoint2.X - legPoint1.X) / (legPoint2.Y - legPoint1.Y);
             this.threshold = width;
             Polygonpoint1 = PolygonPointX(legPoint1);
             Polygonpoint2 = PolygonPointY(legPoint1);
@@ -66,10 +66,10 @@ namespace DalsaLor
         /// <returns></returns>
         private DPoint PolygonPointX(DPoint legPt)
         {
-            if (double.IsInfinity(slope))
+            if (double.IsInfinity(perpendicularSlope))
                 return new DPoint(legPt.X, legPt.Y + threshold);
 
-            return new DPoint(legPt.X + Math.Sqrt(threshold * threshold / (1 + Math.Pow(slope, 2))), legPt.Y + slope * Math.Sqrt(threshold * threshold / (1 + Math.Pow(slope, 2))));
+            return new DPoint(legPt.X + Math.Sqrt(threshold * threshold / (1 + Math.Pow(perpendicularSlope, 2))), legPt.Y + perpendicularSlope * Math.Sqrt(threshold * threshold / (1 + Math.Pow(perpendicularSlope, 2))));
         }
 
          /// <summary>
@@ -79,9 +79,9 @@ namespace DalsaLor
          /// <returns></returns>
         private DPoint PolygonPointY(DPoint legPt)
         {
-            if (double.IsInfinity(slope))
+            if (double.IsInfinity(perpendicularSlope))
                 return new DPoint(legPt.X, legPt.Y - threshold);
-            return new DPoint(legPt.X - Math.Sqrt(threshold * threshold / (1 + Math.Pow(slope, 2))), legPt.Y - slope * Math.Sqrt(threshold * threshold / (1 + Math.Pow(slope, 2))));
+            return new DPoint(legPt.X - Math.Sqrt(threshold * threshold / (1 + Math.Pow(perpendicularSlope, 2))), legPt.Y - perpendicularSlope * Math.Sqrt(threshold * threshold / (1 + Math.Pow(perpendicularSlope, 2))));
         }
 
         /// <summary>
@@ -285,21 +285,21 @@ namespace DalsaLor
             if (!myPolygon.contains(dpt))
                 return sf;
 
-            if (double.IsInfinity(slope))
+            if (double.IsInfinity(perpendicularSlope))
             {
                 sf.Height = (float)Math.Abs(this.legPoint1.Y - dpt.Y);
                 sf.Width = (float)Math.Abs(this.legPoint1.X - dpt.X);
 
             }
-            else if (slope == 0.0)
+            else if (perpendicularSlope == 0.0)
             {
                 sf.Height = (float)Math.Abs(this.legPoint1.X - dpt.X);
                 sf.Width = (float)Math.Abs(this.legPoint1.Y - dpt.Y);
             }
             else
             {
-                float x = (float)((slope * dpt.X - dpt.Y + this.legPoint1.X / slope + this.legPoint1.Y) / (slope + 1.0 / slope));
-                float y = (float)(slope * (x - dpt.X) + dpt.Y);
+                float x = (float)((perpendicularSlope * dpt.X - dpt.Y + this.legPoint1.X / perpendicularSlope + this.legPoint1.Y) / (perpendicularSlope + 1.0 / perpendicularSlope));
+                float y = (float)(perpendicularSlope * (x - dpt.X) + dpt.Y);
 
                 sf.Width = (float)Math.Sqrt(Math.Pow(x - this.legPoint1.X, 2) + Math.Pow(y - this.legPoint1.Y, 2));
                 sf.Height = (float)Math.Sqrt(Math.Pow(x - dpt.X, 2) + Math.Pow(y - dpt.Y, 2));
@@ -330,16 +330,16 @@ namespace DalsaLor
         /// <summary>
         /// Constructor of the polygon class takes four input points as a shape where connecting those four points makes polygon or Rectangle.
         /// </summary>
-        /// <param name="fn1"></param>
-        /// <param name="fn2"></param>
-        /// <param name="fn3"></param>
-        /// <param name="fn4"></param>
-        public polygon(DPoint fn1,DPoint fn2,DPoint fn3,DPoint fn4)
+        /// <param name="point1"></param>
+        /// <param name="point2"></param>
+        /// <param name="point3"></param>
+        /// <param name="point4"></param>
+        public polygon(DPoint point1,DPoint point2,DPoint point3,DPoint point4)
         {
-            this.polygonPoint1 = fn1;
-            this.polygonPoint2 = fn2;
-            this.polygonPoint3 = fn3;
-            this.polygonPoint4 = fn4;
+            this.polygonPoint1 = point1;
+            this.polygonPoint2 = point2;
+            this.polygonPoint3 = point3;
+            this.polygonPoint4 = point4;
         }
         /// <summary>
         /// This method takes two points as input and returns the slope of the straight line through them.
