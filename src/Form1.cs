@@ -471,10 +471,10 @@ namespace DalsaLor
         /// </summary>
         private void startDate_SelectedIndexChanged(object sender, EventArgs e)
         {
-            string p = null;
+            string oldEndDate = null;
 
             // The old end date is saved before Clear drops it.
-            if (endDate.SelectedIndex >= 0) p = endDate.Items[endDate.SelectedIndex].ToString();
+            if (endDate.SelectedIndex >= 0) oldEndDate = endDate.Items[endDate.SelectedIndex].ToString();
             endDate.Items.Clear();
             int i;
             // Copies from the start index to the end. With dates D0..D4 and D1 chosen, endDate
@@ -486,7 +486,7 @@ namespace DalsaLor
             int j = -1;
             // If the end was D3, it stays selected at its new index 2. If the start moves past it,
             // to D4, the search fails and the last item, D4, is chosen.
-            if (p != null) j = endDate.Items.IndexOf(p);
+            if (oldEndDate != null) j = endDate.Items.IndexOf(oldEndDate);
             if (j >= 0)
                 endDate.SelectedIndex = j;
             else
@@ -756,8 +756,8 @@ namespace DalsaLor
             //Folder Image
             Image tmpimage;
             tmpimage = Properties.Resources.folderopen.ToBitmap();
-            float alpha = 0.7f;
-            folderImage = new Bitmap((int)(BROWSE_BUTTON_SIDE * alpha), (int)(BROWSE_BUTTON_SIDE * alpha));
+            float scaleFactor = 0.7f;
+            folderImage = new Bitmap((int)(BROWSE_BUTTON_SIDE * scaleFactor), (int)(BROWSE_BUTTON_SIDE * scaleFactor));
             Graphics tmp = Graphics.FromImage(folderImage);
             tmp.DrawImage(tmpimage, 0, 0, folderImage.Width, folderImage.Height);
             tmp.Dispose();
