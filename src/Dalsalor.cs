@@ -1397,24 +1397,24 @@ namespace DalsaLor
 				double extra = this.slopeDistance - currDist;
 				if(extra == 0) //the transects started perfectly
 				{
-					transect1 = this.SlopeIteration(List_Of_TransectLegs[i].Leg1,List_Of_TransectLegs[i].Leg2, this.slopeDistance);
+					transect1 = this.SlopeIteration(List_Of_TransectLegs[i].LegPoint1,List_Of_TransectLegs[i].LegPoint2, this.slopeDistance);
 					retval.AddRange(transect1.ToArray());
-					currDist = this.Distance(transect1[transect1.Count-1],List_Of_TransectLegs[i].Leg2);
+					currDist = this.Distance(transect1[transect1.Count-1],List_Of_TransectLegs[i].LegPoint2);
 				}
 				else //they didn't start at the beginning, this is more tricky.
 				{
-					transect2 = this.SlopeIteration(List_Of_TransectLegs[i].Leg1, List_Of_TransectLegs[i].Leg2,extra);
+					transect2 = this.SlopeIteration(List_Of_TransectLegs[i].LegPoint1, List_Of_TransectLegs[i].LegPoint2,extra);
 					if(transect2.Count>1)
 					{
-						transect1 = this.SlopeIteration(transect2[1],List_Of_TransectLegs[i].Leg2, this.slopeDistance);
+						transect1 = this.SlopeIteration(transect2[1],List_Of_TransectLegs[i].LegPoint2, this.slopeDistance);
 						retval.AddRange(transect1.ToArray());
-						currDist = this.Distance(transect1[transect1.Count-1],List_Of_TransectLegs[i].Leg2);
+						currDist = this.Distance(transect1[transect1.Count-1],List_Of_TransectLegs[i].LegPoint2);
 					}
 					else
 						currDist += List_Of_TransectLegs[i].Length();
 				}
 			}
-			retval.Add(List_Of_TransectLegs[List_Of_TransectLegs.Count-1].Leg2);
+			retval.Add(List_Of_TransectLegs[List_Of_TransectLegs.Count-1].LegPoint2);
 			return retval;
 		}
 

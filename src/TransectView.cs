@@ -87,7 +87,7 @@ namespace DalsaLor
         /// <summary>
         /// returns *legPoint1* in class Leg 
         /// </summary>
-        public DPoint Leg1
+        public DPoint LegPoint1
         {
             get
             {
@@ -98,7 +98,7 @@ namespace DalsaLor
         /// <summary>
         /// returns legPoint2 in class Leg
         /// </summary>
-        public DPoint Leg2
+        public DPoint LegPoint2
         {
             get
             {
@@ -157,7 +157,7 @@ namespace DalsaLor
         /// <returns></returns>
         public override string ToString()
         {
-            return "(" + this.Leg1 + ", " + this.Leg2 + ", " + this.PolygonPoint1 + ", " + this.PolygonPoint2 + ", " + this.PolygonPoint3 + ", " + this.PolygonPoint4 + ")";
+            return "(" + this.LegPoint1 + ", " + this.LegPoint2 + ", " + this.PolygonPoint1 + ", " + this.PolygonPoint2 + ", " + this.PolygonPoint3 + ", " + this.PolygonPoint4 + ")";
         }
 
         /// <summary>
